@@ -311,7 +311,7 @@ namespace Agilent.BasebandStudio.N5103.Link
 			{
 				PmcSerdesParam param = ((PmcSerdesEventArgs)e).ParamChanged;
 
-				if (param == PmcSerdesParam.Bitrate)
+				if (param == PmcSerdesParam.BitRate)
 				{
 					ClockSetup();
 
@@ -332,7 +332,7 @@ namespace Agilent.BasebandStudio.N5103.Link
 
 					_sfpSerdesStatusChanged = true;
 				}
-				if (param == TlkSerdesParam.Bitrate)
+				if (param == TlkSerdesParam.BitRate)
 				{
 					ClockSetup();
 
@@ -921,8 +921,8 @@ namespace Agilent.BasebandStudio.N5103.Link
 		}
 
 		/// <summary>
-		/// Maps the selected SERDES bit rate to a link Rate. TLK supports R613_4, which maps to
-		/// R614_4, and R1228_8. PMC supports R1228_8 and R2457_6. Any other value throws
+		/// Maps the selected SERDES bit rate to a link Rate. TLK supports R614_4 and R1228_8.
+		/// PMC supports R1228_8 and R2457_6. Any other value throws
 		/// ApplicationException.
 		/// </summary>
 		public Rate GetLineBitRate()
@@ -933,7 +933,7 @@ namespace Agilent.BasebandStudio.N5103.Link
 			if (sc is TlkSerdesController)
 			{
 				TlkBitRate bitrate = ((TlkSerdesController)sc).BitRate;
-				if (bitrate == TlkBitRate.R613_4)
+				if (bitrate == TlkBitRate.R614_4)
 				{
 					rc = Rate.R614_4;
 				}

@@ -162,7 +162,7 @@ namespace Agilent.BasebandStudio.N5103.Link
                 _rxLos = value;
                 // Not marked dirty, so a change in signal loss does not count as an unsaved
                 // setting.
-                ModelHasChanged(this, new TlkSerdesEventArgs(TlkSerdesParam.RXLOS));
+                ModelHasChanged(this, new TlkSerdesEventArgs(TlkSerdesParam.RXLos));
             }
         }
 
