@@ -69,8 +69,8 @@ namespace Agilent.BasebandStudio.N5103.Link
 			_sfpControllers[1] = new SfpController(new TlkSerdesController(this), this);
 
 			_sfpModelChangedHandler = new ModelChangedHandler(OnSfpModelChanged);
-			// Only the selected SFP's model is watched. The SfpModule setter moves this handler
-			// when the selection changes.
+			// Only the selected SFP's model is watched. The SfpModule setter, Reset and Import move
+			// this handler when the selection changes.
 			GetSfp(SfpModule).ControllerModel.OnModelChanged += _sfpModelChangedHandler;
 
 			_serdes1ModelChangedHandler = new ModelChangedHandler(OnSerdes1ModelChanged);
@@ -594,6 +594,24 @@ namespace Agilent.BasebandStudio.N5103.Link
 
 			for (int i = 0; i < _sfpControllers.Length; i++)
 				_sfpControllers[i].Reset();
+
+			WatchSelectedSfp();
+		}
+
+		/// <summary>
+		/// Puts the SFP change handler on the selected SFP only and refreshes the SFP rows from it,
+		/// for when the selection changed through LinkModel.Copy rather than the SfpModule setter.
+		/// </summary>
+		private void WatchSelectedSfp()
+		{
+			_sfpControllers[0].ControllerModel.OnModelChanged -= _sfpModelChangedHandler;
+			_sfpControllers[1].ControllerModel.OnModelChanged -= _sfpModelChangedHandler;
+			GetSfp(SfpModule).ControllerModel.OnModelChanged += _sfpModelChangedHandler;
+
+			StatusUpdate(_sfpConnectedStatusID);
+			StatusUpdate(_sfpRXLosStatusID);
+			StatusUpdate(_sfpTXFaultStatusID);
+			StatusUpdate(_serdes2RXLosStatusID);
 		}
 
 		public override void Import(XmlReader r)
@@ -604,6 +622,8 @@ namespace Agilent.BasebandStudio.N5103.Link
 
 				for (int i = 0; i < _sfpControllers.Length; i++)
 					_sfpControllers[i].Import(r);
+
+				WatchSelectedSfp();
 
 				// Runs only after every sub-controller has imported, because ClockSetup and
 				// GetLineBitRate read the selected SERDES bit rate.

@@ -257,6 +257,8 @@ namespace Link.Tests
 			_sfp1.Rate = RateOption.ReducedBandwidth;
 			_lc.LinkType = LinkType.Passive;
 			_lc.ReferenceFrequencySource = InternalExternalType.External;
+			_hg.Sfp2Present = true;
+			_hg.Sfp2Los = true;
 			_lc.SfpModule = SfpModuleOption.Second;
 
 			StringWriter text = new StringWriter();
@@ -274,6 +276,9 @@ namespace Link.Tests
 			Assert.Equal(LinkType.Active, _lc.LinkType);
 			Assert.Equal(PmcBitRate.R1228_8, _pmc.BitRate);
 			Assert.Equal(Loopback.Off, _tlk.InternalLoopback);
+			// Back on SFP #1, which is absent.
+			Assert.Equal("Disconnected", Row("Module"));
+			Assert.Equal(NA, Row("RX LOS"));
 
 			Rate? rate = null;
 			_lc.OnLinkRateChanged += (s, e) => rate = e.GetRate();
@@ -294,6 +299,12 @@ namespace Link.Tests
 			Assert.False(_lc.IsDirty());
 			Assert.True(_hg.LinkReset);
 			Assert.Equal(Rate.R614_4, rate);
+			Assert.Equal("Connected", Row("Module"));
+			Assert.Equal("RX Signal Lost", Row("RX LOS"));
+
+			_hg.Sfp2Los = false;
+			_lc.HWStatusUpdate();
+			Assert.Equal("RX Signal Connected", Row("RX LOS"));
 		}
 
 		[Fact]
