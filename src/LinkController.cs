@@ -357,7 +357,7 @@ namespace Agilent.BasebandStudio.N5103.Link
 		}
 		private void HWIsRec()
 		{
-			_hgController.IsRec = true;
+			_hgController.IsRec = IsRec;
 		}
 
 		private void ClockSetup()
@@ -379,7 +379,7 @@ namespace Agilent.BasebandStudio.N5103.Link
 			_hgController.ClockSetup((Rate)GetLineBitRate(), serdesType, 
 				                     ReferenceFrequency, ReferenceFrequencySource, 
 									 ReferenceClockSource);
-			_hgController.IsRec = true;
+			_hgController.IsRec = IsRec;
 
 			// Re-posts both SFP configurations after the clock is reprogrammed.
 			PostLoadSFP();

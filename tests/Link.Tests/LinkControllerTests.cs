@@ -191,6 +191,12 @@ namespace Link.Tests
 
 			_lc.RaiAlarmDL = SetClearBit.Clear;
 			Assert.False(_hg.RaiAlarmDL);
+
+			// RE mode stays on the hardware when the clock setup runs again.
+			_lc.IsRec = false;
+			Assert.False(_hg.IsRec);
+			_lc.SfpModule = SfpModuleOption.Second;
+			Assert.False(_hg.IsRec);
 		}
 
 		[Fact]
