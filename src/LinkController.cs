@@ -379,7 +379,7 @@ namespace Agilent.BasebandStudio.N5103.Link
 			_hgController.ClockSetup((Rate)GetLineBitRate(), serdesType, 
 				                     ReferenceFrequency, ReferenceFrequencySource, 
 									 ReferenceClockSource);
-			_hgController.IsRec = IsRec;
+			HWIsRec();
 
 			// Re-posts both SFP configurations after the clock is reprogrammed.
 			PostLoadSFP();
