@@ -191,7 +191,6 @@ namespace Agilent.BasebandStudio.N5103.Link
 			String sfpConnectedDesc = "Indicate whether the SFP module is present.";
 			String sfpRXLosDesc = "Loss of signal.";
 			String sfpTXFaultDesc = "Transmitter fault indication.";
-			SfpController sc = GetSfp(SfpModule);
 
 			Status sfpConnectedStatus = new Status(groupName, "Module", sfpConnectedDesc, "");
 			_sfpConnectedStatusID = sfpConnectedStatus.getID();
@@ -364,7 +363,7 @@ namespace Agilent.BasebandStudio.N5103.Link
 		{
 			// SERDES type is chosen from the controller class: PMC for the first SFP's SERDES,
 			// otherwise TLK2711.
-			SerdesController sc = (SerdesController)GetSfp(SfpModule).GetSerdes();
+			SerdesController sc = GetSfp(SfpModule).GetSerdes();
 			SerdesType serdesType = SerdesType.TLK2711;
 			
 			if (sc is PmcSerdesController)
@@ -376,7 +375,7 @@ namespace Agilent.BasebandStudio.N5103.Link
 			if (ReferenceFrequencySource == InternalExternalType.External)
 				ReferenceFrequency = ExternalReferenceFrequency;
 
-			_hgController.ClockSetup((Rate)GetLineBitRate(), serdesType, 
+			_hgController.ClockSetup(GetLineBitRate(), serdesType, 
 				                     ReferenceFrequency, ReferenceFrequencySource, 
 									 ReferenceClockSource);
 			HWIsRec();
@@ -678,9 +677,7 @@ namespace Agilent.BasebandStudio.N5103.Link
 		/// </summary>
 		public void HWStatusUpdate()
 		{
-			HgController hgController = _hgController;
-
-			hgController.LinkStatus();
+			_hgController.LinkStatus();
 
 			HWStatusUpdateCommon();
 		}
@@ -692,16 +689,14 @@ namespace Agilent.BasebandStudio.N5103.Link
 
 		private void HWStatusUpdateCommon()
 		{
-			HgController hgController = _hgController;
-			
-			CurrentState = hgController.LinkState;
-			AcknowledgeREReset = Convert.ToBoolean(hgController.RequestReResetUL) ? SetClearBit.Set : SetClearBit.Clear;
-			ViewSdiAlarm = Convert.ToBoolean(hgController.SdiAlarmUL) ? SetClearBit.Set : SetClearBit.Clear;
-			BfnCount = (int)hgController.LinkTxBfn;
-			LosAlarm = Convert.ToBoolean(hgController.LosAlarm) ? SetClearBit.Set : SetClearBit.Clear;
-			LofAlarm = Convert.ToBoolean(hgController.LofAlarm) ? SetClearBit.Set : SetClearBit.Clear;
-			RaiAlarm = Convert.ToBoolean(hgController.RaiAlarm) ? SetClearBit.Set : SetClearBit.Clear;
-			ReferenceClockLock = hgController.IsReferenceClockLocked;
+			CurrentState = _hgController.LinkState;
+			AcknowledgeREReset = Convert.ToBoolean(_hgController.RequestReResetUL) ? SetClearBit.Set : SetClearBit.Clear;
+			ViewSdiAlarm = Convert.ToBoolean(_hgController.SdiAlarmUL) ? SetClearBit.Set : SetClearBit.Clear;
+			BfnCount = (int)_hgController.LinkTxBfn;
+			LosAlarm = Convert.ToBoolean(_hgController.LosAlarm) ? SetClearBit.Set : SetClearBit.Clear;
+			LofAlarm = Convert.ToBoolean(_hgController.LofAlarm) ? SetClearBit.Set : SetClearBit.Clear;
+			RaiAlarm = Convert.ToBoolean(_hgController.RaiAlarm) ? SetClearBit.Set : SetClearBit.Clear;
+			ReferenceClockLock = _hgController.IsReferenceClockLocked;
 
 			// Cleared before the SFP poll below, so the change event fires only when that poll,
 			// through the SFP and SERDES model handlers, sets the flag again.

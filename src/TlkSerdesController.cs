@@ -20,7 +20,7 @@ namespace Agilent.BasebandStudio.N5103.Link
 			// is held as the TLK model, as _m and as ControllerModel.
 			_tm = new TlkSerdesModel();
 			_m = _tm;
-			base.ControllerModel = (Agilent.BasebandStudio.N5103.CommonUtilities.Model) _m;
+			base.ControllerModel = _m;
 		}
 
         public override void PostLoad()
@@ -122,7 +122,7 @@ namespace Agilent.BasebandStudio.N5103.Link
 		/// <summary>
 		/// Copy the dynamic properties of m into this instance
 		/// </summary>
-		public override void Copy(Agilent.BasebandStudio.N5103.CommonUtilities.Model m)
+		public override void Copy(Model m)
 		{
 			base.Copy(m);
 
