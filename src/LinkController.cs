@@ -370,13 +370,13 @@ namespace Agilent.BasebandStudio.N5103.Link
 				serdesType = SerdesType.PMC;
 
 			// The default reference frequency is used whenever the frequency source is internal.
-			ReferenceFrequencyOption ReferenceFrequency = ReferenceFrequencyOption.ExtClock7680M_618M;
+			ReferenceFrequencyOption referenceFrequency = ReferenceFrequencyOption.ExtClock7680M_618M;
 
 			if (ReferenceFrequencySource == InternalExternalType.External)
-				ReferenceFrequency = ExternalReferenceFrequency;
+				referenceFrequency = ExternalReferenceFrequency;
 
 			_hgController.ClockSetup(GetLineBitRate(), serdesType, 
-				                     ReferenceFrequency, ReferenceFrequencySource, 
+				                     referenceFrequency, ReferenceFrequencySource, 
 									 ReferenceClockSource);
 			HWIsRec();
 
